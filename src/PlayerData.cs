@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Marked serializable so these public fields can be saved and loaded.
+/// </summary>
+[System.Serializable]
+internal class PlayerData
+{	
+	public int highScore;
+	public int seedScore;
+	public bool showTutorial;
+	public float timePlayed;
+	public float averageTime;
+	public float averageScore;
+	public int deaths;
+	public int deathsByBirds;
+	public int deathsByUfos;
+	public int deathsByBeams;
+	public int deathsByPottedPlants;
+	public int birdsKilled;
+	public bool playMusic;
+
+	public PlayerData()
+	{
+
+	}
+
+}
