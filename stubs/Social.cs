@@ -1,0 +1,43 @@
+// Stands in for Unity's Social API (UnityEngine.Social and UnityEngine.SocialPlatforms): every call is handed to
+// Social.Active, the platform that Google Play Games' Activate puts there.
+using System;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser
+    {
+        void Authenticate(Action<bool> callback);
+    }
+
+    public interface IAchievement
+    {
+        string id { get; }
+        double percentCompleted { get; }
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
+        void LoadAchievements(Action<IAchievement[]> callback);
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
+        void ReportScore(long score, string board, Action<bool> callback);
+        void ShowAchievementsUI();
+        void ShowLeaderboardUI();
+    }
+}
+
+namespace UnityEngine
+{
+    using UnityEngine.SocialPlatforms;
+
+    public static class Social
+    {
+        public static ISocialPlatform Active { get; set; }
+        public static ILocalUser localUser => Active.localUser;
+        public static void LoadAchievements(Action<IAchievement[]> callback) => Active.LoadAchievements(callback);
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
+        public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
+        public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
+        public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
+    }
+}
