@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PottedPlantBehavior : MonoBehaviour
+{
+    public bool alive = true;
+}
