@@ -436,9 +436,9 @@ public class PlayerMovement : MonoBehaviour
 
         if(seedsCollected >= 3 && !achievementSeedCollect01){
         #if UNITY_ANDROID
-            Social.ReportProgress ("ACHIEVEMENT_ID_NO_SECOND_WIND_300", 100, result => {
+            Social.ReportProgress ("ACHIEVEMENT_ID_SEEDS_3", 100, result => {
             if (result){
-                Debug.Log("Successfully reported 300 without using second wind");
+                Debug.Log("Successfully reported 3 seeds collected");
             }
             else
             {
@@ -453,9 +453,9 @@ public class PlayerMovement : MonoBehaviour
 
         if(seedsCollected >= 5 && !achievementSeedCollect02){
         #if UNITY_ANDROID
-            Social.ReportProgress ("ACHIEVEMENT_ID_NO_SECOND_WIND_300", 100, result => {
+            Social.ReportProgress ("ACHIEVEMENT_ID_SEEDS_5", 100, result => {
             if (result){
-                Debug.Log("Successfully reported 300 without using second wind");
+                Debug.Log("Successfully reported 5 seeds collected");
             }
             else
             {
