@@ -273,8 +273,6 @@ public class GameTests : IDisposable
     {
         Launch(refuseSignIn: true);
         Assert.Equal(0, Count("authenticated") + Count("achievement"));
-        Do("click Player StartPlayer");
-        GameManager.instance.showTutorial = false;
         Do("set seedsCollected 5", "hit UFOs", "click Player FinishDeath", "wait 2");
         Assert.Equal(2, Count("Failed to report achievement"));
         Assert.Equal(1, Count("score submission failed"));
