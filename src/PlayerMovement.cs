@@ -799,8 +799,7 @@ public class PlayerMovement : MonoBehaviour
             GameManager.instance.highScore = score;
         }
 
-        long scoreLong = score;
-        Social.ReportScore (scoreLong, "LEADERBOARD_ID_HIGH_SCORE", HighScoreCheck);
+        Social.ReportScore (score, "LEADERBOARD_ID_HIGH_SCORE", HighScoreCheck);
 
         GameManager.instance.UpdateHighScore();
         GameManager.instance.Save();
